@@ -1,5 +1,4 @@
 using UnityEngine;
-using MELDENEX.Reflection;
 
 namespace MELDENEX.Collections {
   /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Reactive.Observables;
 using UnityEngine;
 
 namespace System.Reactive.Subjects
