@@ -46,11 +46,21 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
+            T[] found = FindObjectsOfType<T>();
+            return found.Length > 0 ? found[0] : null;
+        }
+
+        /// <summary>
+        /// The components of type T on active live objects, in the order the objects were made.
+        /// </summary>
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            List<T> result = new List<T>();
             foreach (GameObject go in Engine.LiveObjects())
                 if (go.activeInHierarchy)
                     foreach (Component c in go.m_components)
-                        if (c is T) return (T)(object)c;
-            return null;
+                        if (c is T) result.Add((T)(object)c);
+            return result.ToArray();
         }
     }
 
