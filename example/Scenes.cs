@@ -114,7 +114,7 @@ namespace Example
                     effect.m_elementsToHide.Add(skin);
                 }
 
-                GameObject player = GameObject.CreatePrefab(names[i], typeof(CharacterController), typeof(Animator), typeof(AudioSource), typeof(PlayerController));
+                GameObject player = GameObject.CreatePrefab(names[i], typeof(CharacterController), typeof(Animator), typeof(AudioSource), typeof(AudioMute), typeof(PlayerController));
                 player.tag = "Player";
                 player.GetComponent<CharacterController>().center = new Vector3(0f, 1f, 0f);
                 PlayerController controller = player.GetComponent<PlayerController>();
@@ -131,7 +131,7 @@ namespace Example
             Box(s_prefabs["ShieldZone"] = GameObject.CreatePrefab("ShieldZone"), new Vector3(1.2f, 2f, 1.6f), false).tag = "Shield";
             ParticlePrefab("HitFX", .5f);
 
-            GameObject chicken = s_prefabs["Chicken"] = GameObject.CreatePrefab("Chicken", typeof(ChickenBehaviour), typeof(Killable), typeof(Enemy), typeof(AudioSource), typeof(MeshRenderer));
+            GameObject chicken = s_prefabs["Chicken"] = GameObject.CreatePrefab("Chicken", typeof(ChickenBehaviour), typeof(Killable), typeof(Enemy), typeof(AudioSource), typeof(AudioMute), typeof(MeshRenderer));
             chicken.transform.position = new Vector3(0f, .5f, 0f);
             chicken.GetComponent<Rigidbody>().useGravity = false;
             Box(chicken, Vector3.one, false);
@@ -145,7 +145,7 @@ namespace Example
             killable.soundMinDelay = 1f;
             killable.soundMaxDelay = 3f;
 
-            GameObject chick = s_prefabs["FallingChick"] = GameObject.CreatePrefab("FallingChick", typeof(FallingChick), typeof(Killable), typeof(AudioSource), typeof(MeshRenderer));
+            GameObject chick = s_prefabs["FallingChick"] = GameObject.CreatePrefab("FallingChick", typeof(FallingChick), typeof(Killable), typeof(AudioSource), typeof(AudioMute), typeof(MeshRenderer));
             chick.transform.position = new Vector3(0f, .5f, 0f);
             chick.GetComponent<FallingChick>().m_minGravity = 1f;
             chick.GetComponent<FallingChick>().m_maxGravity = 3f;
@@ -175,7 +175,8 @@ namespace Example
 
         static AudioSource Music(AudioClip clip)
         {
-            AudioSource music = Make("Music", null, typeof(AudioSource)).GetComponent<AudioSource>();
+            AudioSource music = Make("Music", null, typeof(AudioSource), typeof(AudioMute)).GetComponent<AudioSource>();
+            music.GetComponent<AudioMute>().m_music = true;
             music.clip = clip;
             music.loop = true;
             music.Play();
@@ -186,7 +187,7 @@ namespace Example
         {
             GameObject canvas = MakeUI("Canvas", null, 1920, 1080, typeof(MainMenu));
             MainMenu menu = canvas.GetComponent<MainMenu>();
-            MenuAudio audio = Make("MenuAudio", null, typeof(AudioSource), typeof(MenuAudio)).GetComponent<MenuAudio>();
+            MenuAudio audio = Make("MenuAudio", null, typeof(AudioSource), typeof(AudioMute), typeof(MenuAudio)).GetComponent<MenuAudio>();
             audio.m_audioSource = audio.GetComponent<AudioSource>();
             audio.m_validateClip = Clip("Validate");
             audio.m_launchGameClip = Clip("LaunchGame");
@@ -268,7 +269,7 @@ namespace Example
             game.m_adUnitIOS = "placeholder-ios-banner";
             game.m_playerQuickAttackSounds = new List<AudioClip> { Clip("Swing1"), Clip("Swing2") };
             game.m_playerSpiningSound = Clip("Spin");
-            game.m_enemyHitAudioSource = Make("EnemyHit", null, typeof(AudioSource)).GetComponent<AudioSource>();
+            game.m_enemyHitAudioSource = Make("EnemyHit", null, typeof(AudioSource), typeof(AudioMute)).GetComponent<AudioSource>();
             game.m_enemyHitSound = new List<AudioClip> { Clip("Hit") };
             game.m_shieldHitSound = new List<AudioClip> { Clip("ShieldHit") };
 
@@ -281,7 +282,7 @@ namespace Example
 
             ui.m_characterSelection = MakeUI("CharacterSelection", canvas.transform, 1600, 500);
             GameObject viewport = MakeUI("Viewport", ui.m_characterSelection.transform, 1600, 500);
-            ui.m_characterSlider = MakeUI("Slider", viewport.transform, 1600, 500, typeof(AudioSource), typeof(CharacterSlider)).GetComponent<CharacterSlider>();
+            ui.m_characterSlider = MakeUI("Slider", viewport.transform, 1600, 500, typeof(AudioSource), typeof(AudioMute), typeof(CharacterSlider)).GetComponent<CharacterSlider>();
             ui.m_characterSlider.m_characterData = s_characters;
             ui.m_characterSlider.m_characterSelectionBtnPrefab = s_prefabs["CharacterButton"];
             ui.m_characterSlider.m_characterNamePrefab = s_prefabs["CharacterName"];

@@ -42,6 +42,11 @@ namespace MELDENEX
                     return result;
                 }
 
+                if ((flags & 1) == 1)
+                {
+                    return -1;
+                }
+
                 result++;
                 flags = flags >> 1;
             }

@@ -265,7 +265,7 @@ namespace MELDENEX {
         }
 
         /// <summary> Swaps values. </summary>
-        public static void Swap<T>(T l, T r) {
+        public static void Swap<T>(ref T l, ref T r) {
             T temp = l;
             l = r; r = temp;
         }

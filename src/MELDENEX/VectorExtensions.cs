@@ -4,13 +4,9 @@ namespace MELDENEX
 {
     public static class VectorExtensions
     {
-        /// <summary>
-        /// The 2D and 4D forms take no absolute value, unlike the 3D form, so negative components
-        /// can lose to smaller positive ones.
-        /// </summary>
         public static float NormMax(this Vector2 vector)
         {
-            return Mathf.Max(vector.x, vector.y);
+            return Mathf.Max(Mathf.Abs(vector.x), Mathf.Abs(vector.y));
         }
 
         public static float NormMax(this Vector3 vector)
@@ -24,10 +20,10 @@ namespace MELDENEX
         public static float NormMax(this Vector4 vector)
         {
             return Mathf.Max(
-                vector.x,
-                vector.y,
-                vector.z,
-                vector.w);
+                Mathf.Abs(vector.x),
+                Mathf.Abs(vector.y),
+                Mathf.Abs(vector.z),
+                Mathf.Abs(vector.w));
         }
 
         /// <summary>

@@ -78,9 +78,8 @@ namespace MELDENEX.ChickenSlaughter
 
         public void FillSlider()
         {
-            // The first character is selected on every fill, whatever "Character" holds in
-            // PlayerPrefs.
-            m_selectedCharId = 0;
+            // Starts from the saved character, which SelectCharacter only saves once unlocked.
+            m_selectedCharId = PlayerPrefs.GetInt("Character");
             //instantiate each object and set its properties
 
             m_containerRectTransform = gameObject.GetComponent<RectTransform>();
@@ -196,7 +195,7 @@ namespace MELDENEX.ChickenSlaughter
         {
             for (int i = 0; i < m_characterData.m_characters.Count; i++)
             {
-                if (PlayerPrefs.GetInt("TotalScore") >= m_characterData.m_characters[i].m_scoreToUnlock && !m_characterNames[i].activeInHierarchy)
+                if (PlayerPrefs.GetInt("TotalScore") >= m_characterData.m_characters[i].m_scoreToUnlock && !m_characterNames[i].activeSelf)
                 {
                     m_scoresToUnlock[i].SetActive(false);
                     m_lockImages[i].SetActive(false);

@@ -20,7 +20,7 @@ namespace MELDENEX.ChickenSlaughter
 
         public delegate void ToggleSound();
         /// <summary>
-        /// Raised with no null check; a toggle made while nothing is subscribed would throw.
+        /// Raised with no null check; the AudioMute beside each menu AudioSource listens to it.
         /// </summary>
         public static event ToggleSound OnSoundToggled;
 
