@@ -17,11 +17,15 @@ namespace Example
     {
         static readonly string[] s_intPrefs = { "Sound", "Music", "KilledFowl", "TotalScore", "Character", "Left", "Right", "Up", "Down", "Attack", "Block" };
 
-        public static void Main()
+        /// <summary>
+        /// An optional argument seeds Random, so that a session can be played again.
+        /// </summary>
+        public static void Main(string[] args)
         {
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PLAYERPREFS")))
                 Environment.SetEnvironmentVariable("PLAYERPREFS", "chicken.playerprefs");
+            if (args.Length > 0) UnityEngine.Random.InitState(int.Parse(args[0]));
             Scenes.Register();
             SceneManager.LoadScene(0);
             string line;
