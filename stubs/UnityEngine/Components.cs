@@ -244,14 +244,7 @@ namespace UnityEngine
         public void SetBool(int id, bool value) { m_bools[id] = value; }
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
 
-        public bool GetBool(string name)
-        {
-            bool value;
-            return m_bools.TryGetValue(StringToHash(name), out value) && value;
-        }
-
         public void SetLayerWeight(int layerIndex, float weight) { m_layerWeights[layerIndex] = weight; }
-        public float GetLayerWeight(int layerIndex) { float w; return m_layerWeights.TryGetValue(layerIndex, out w) ? w : 0f; }
     }
 
     public class Animation : Behaviour
@@ -285,7 +278,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public bool mute;
-        public bool playOnAwake = true;
 
         public void Play() { m_playEnd = loop ? float.PositiveInfinity : Time.time + (clip != null ? clip.length : 0f); }
         public void Stop() { m_playEnd = float.NegativeInfinity; }

@@ -16,7 +16,6 @@ namespace UnityEngine
 
         public static float time { get { return (float)(Engine.s_frame * (double)fixedDeltaTime); } }
         public static float deltaTime { get { return fixedDeltaTime; } }
-        public static int frameCount { get { return Engine.s_frame; } }
     }
 
     public struct Resolution

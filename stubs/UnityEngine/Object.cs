@@ -75,12 +75,9 @@ namespace UnityEngine
         internal readonly List<Component> m_components = new List<Component>();
         internal bool m_activeSelf = true;
         internal bool m_asset;
-        internal int m_scene;
         string m_tag = "Untagged";
 
         public int layer;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] components) : this(name, false, components) { }
 
@@ -247,8 +244,6 @@ namespace UnityEngine
         /// Runs the routine at once up to its first yield; the engine resumes it each frame.
         /// </summary>
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
     }
 
     public class Transform : Component, IEnumerable
@@ -297,8 +292,6 @@ namespace UnityEngine
         public Vector3 up { get { return rotation * Vector3.up; } }
         public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
         public Transform root { get { return m_parent == null ? this : m_parent.root; } }
-        public int childCount { get { return m_children.Count; } }
-        public Transform GetChild(int index) { return m_children[index]; }
         public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(position, rotation, lossyScale); } }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
@@ -340,8 +333,6 @@ namespace UnityEngine
             Vector3 local = Quaternion.Inverse(m_localRotation) * (p - m_localPosition);
             return new Vector3(local.x / m_localScale.x, local.y / m_localScale.y, local.z / m_localScale.z);
         }
-
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
         public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
     }
