@@ -55,12 +55,9 @@ namespace Tests
             Engine.Frame();
         }
 
-        internal static CharacterSlider s_slider;
-
         static T[] InStrip<T>(string name) where T : Component
         {
-            if (!s_slider) s_slider = Get<CharacterSlider>("Slider");
-            return s_slider.GetComponentsInChildren<T>(true).Where(c => c.name == name).ToArray();
+            return UIManager.instance.m_characterSlider.GetComponentsInChildren<T>(true).Where(c => c.name == name).ToArray();
         }
 
         [Fact]

@@ -21,7 +21,6 @@ namespace Tests
         protected SceneTest()
         {
             Engine.Reset();
-            GameTests.s_slider = null;
             PlayerPrefs.DeleteAll();
             UnityEngine.Random.InitState(7);
             Scenes.Register();
