@@ -63,12 +63,12 @@ namespace Example
                 case "click":
                     GameObject button = FindWith<Button>(argument);
                     if (button == null) Console.WriteLine("no active button named " + argument);
-                    else button.GetComponent<Button>().onClick.Invoke();
+                    else Engine.Frame(button.GetComponent<Button>().onClick.Invoke);
                     break;
                 case "toggle":
                     GameObject toggle = FindWith<Toggle>(argument);
                     if (toggle == null) Console.WriteLine("no active toggle named " + argument);
-                    else toggle.GetComponent<Toggle>().isOn = !toggle.GetComponent<Toggle>().isOn;
+                    else Engine.Frame(() => toggle.GetComponent<Toggle>().isOn = !toggle.GetComponent<Toggle>().isOn);
                     break;
                 case "press":
                     Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), argument));

@@ -42,15 +42,10 @@ namespace Tests
         }
 
         /// <summary>
-        /// Walks the player off its spawn point, where the next round would meet the chicken
-        /// before the pool takes it back, and has a chicken touch it there.
+        /// Has a chicken touch the player where it stands.
         /// </summary>
         static void TouchPlayer()
         {
-            Input.Press(KeyCode.RightArrow);
-            Engine.Frames(20);
-            Input.Release(KeyCode.RightArrow);
-            Engine.Frame();
             Spawn("Chicken", Object.FindObjectOfType<PlayerController>().transform.position + Vector3.up * .5f);
             Engine.Frame();
         }
@@ -75,10 +70,10 @@ namespace Tests
             Assert.Equal(2, InStrip<Text>("CharacterName(Clone)").Count(t => t.gameObject.activeSelf));
 
             Button[] buttons = InStrip<Button>("CharacterButton(Clone)");
-            buttons[2].onClick.Invoke();
+            Engine.Frame(buttons[2].onClick.Invoke);
             Assert.False(PlayerPrefs.HasKey("Character"));
             Assert.False(models[0].isSelected);
-            buttons[1].onClick.Invoke();
+            Engine.Frame(buttons[1].onClick.Invoke);
             Assert.Equal(1, PlayerPrefs.GetInt("Character"));
             Assert.True(models[2].isSelected);
             Assert.False(models[1].isSelected);
@@ -112,9 +107,9 @@ namespace Tests
             MenuCharacter knight = InStrip<MenuCharacter>("KnightModel(Clone)")[0], viking = InStrip<MenuCharacter>("VikingModel(Clone)")[0];
             Assert.True(viking.isSelected);
             Assert.False(knight.isSelected);
-            InStrip<Button>("CharacterButton(Clone)")[0].onClick.Invoke();
+            Engine.Frame(InStrip<Button>("CharacterButton(Clone)")[0].onClick.Invoke);
             Assert.Equal(0, PlayerPrefs.GetInt("Character"));
-            InStrip<Button>("CharacterButton(Clone)")[1].onClick.Invoke();
+            Engine.Frame(InStrip<Button>("CharacterButton(Clone)")[1].onClick.Invoke);
 
             Click("PlayRound");
             Engine.Frame();
@@ -371,9 +366,9 @@ namespace Tests
         }
 
         [Fact]
-        public void RetryClearsThePoolsForANewRoundAndMenuReturnsToTheMenu()
+        public void RetryAfterAChickenOnTheSpawnPointPlaysANewRoundAndMenuReturnsToTheMenu()
         {
-            StartRound();
+            PlayerController first = StartRound();
             Engine.Frames(150);
             TouchPlayer();
             Assert.NotEmpty(Object.FindObjectsOfType<Killable>());
@@ -381,7 +376,11 @@ namespace Tests
             Engine.Frame();
             Assert.Empty(Object.FindObjectsOfType<Killable>());
             Assert.Empty(Object.FindObjectsOfType<Morph>());
-            Assert.True(Object.FindObjectOfType<PlayerController>());
+            PlayerController player = Object.FindObjectOfType<PlayerController>();
+            Assert.True(player && player != first);
+            Engine.Frames(10);
+            Assert.True(player);
+            Assert.False(GameObject.Find("GameOver"));
             Assert.False(BannerView.Last.IsShown);
             Assert.Equal("0", Text("Kills"));
 

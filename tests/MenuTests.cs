@@ -119,9 +119,6 @@ namespace Tests
         {
             Load(0);
             AudioSource source = Get<AudioSource>("MenuAudio");
-            Click("Play");
-            Assert.Equal("LaunchGame", source.clip.name);
-            Assert.True(source.isPlaying);
             source.loop = true;
             Click("Options");
             Assert.Equal("Validate", source.clip.name);
@@ -129,6 +126,13 @@ namespace Tests
             Assert.True(source.isPlaying);
             Engine.Frames(60);
             Assert.False(source.isPlaying);
+            Click("BackFromOptions");
+            Engine.Frames(30);
+            source.loop = true;
+            Click("Play");
+            Assert.Equal("LaunchGame", source.clip.name);
+            Assert.False(source.loop);
+            Assert.True(source.isPlaying);
         }
 
         [Fact]

@@ -42,9 +42,12 @@ namespace Tests
             return UnityEngine.Object.FindObjectsOfType<T>().First(c => c.name == name);
         }
 
-        protected static void Click(string name) { Get<Button>(name).onClick.Invoke(); }
+        /// <summary>
+        /// Clicks as the example does: in one frame's Update phase, as the event system sends it.
+        /// </summary>
+        protected static void Click(string name) { Engine.Frame(Get<Button>(name).onClick.Invoke); }
 
-        protected static void Toggle(string name) { Get<Toggle>(name).isOn = !Get<Toggle>(name).isOn; }
+        protected static void Toggle(string name) { Engine.Frame(() => Get<Toggle>(name).isOn = !Get<Toggle>(name).isOn); }
 
         protected static GameObject Spawn(string prefab, Vector3 position)
         {
