@@ -46,9 +46,12 @@ namespace Example
             PlayerPrefs.Save();
         }
 
-        static GameObject FindWith<T>(string name) where T : Component
+        /// <summary>
+        /// The Nth active object named NAME with a T, counted from 1 in the order that show lists them.
+        /// </summary>
+        static GameObject FindWith<T>(string name, int nth = 1) where T : Component
         {
-            return UnityEngine.Object.FindObjectsOfType<T>().Select(c => c.gameObject).FirstOrDefault(go => go.name == name);
+            return UnityEngine.Object.FindObjectsOfType<T>().Select(c => c.gameObject).Where(go => go.name == name).ElementAtOrDefault(nth - 1);
         }
 
         static void Run(string line)
@@ -61,7 +64,9 @@ namespace Example
                     Engine.Frames(int.Parse(argument));
                     break;
                 case "click":
-                    GameObject button = FindWith<Button>(argument);
+                    int space = argument.LastIndexOf(' '), nth;
+                    if (space < 0 || !int.TryParse(argument.Substring(space + 1), out nth)) { space = argument.Length; nth = 1; }
+                    GameObject button = FindWith<Button>(argument.Substring(0, space).TrimEnd(), nth);
                     if (button == null) Console.WriteLine("no active button named " + argument);
                     else Engine.Frame(button.GetComponent<Button>().onClick.Invoke);
                     break;
