@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reactive.Subjects;
 using MELDENEX;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -23,6 +24,37 @@ namespace Tests
             Assert.Empty(got);
             Engine.Frames(2);
             Assert.Equal(new[] { 5 }, got);
+        }
+
+        [Fact]
+        public void DelayedSubjectStillDeliversAfterASceneChange()
+        {
+            var source = new Subject<int>();
+            var got = new List<int>();
+            source.Delay(.04f).Subscribe(got.Add);
+            source.OnNext(1);
+            Engine.Frames(3);
+            SceneManager.LoadScene(0);
+            source.Delay(.04f).Subscribe(got.Add);
+            source.OnNext(2);
+            Engine.Frames(3);
+            Assert.Equal(new[] { 1, 2, 2 }, got);
+        }
+
+        [Fact]
+        public void UnregisteringTheLastKillHandlerLetsThatObjectAndLaterOnesBeDestroyed()
+        {
+            GameObject first = new GameObject("first"), second = new GameObject("second");
+            Func<GameObject, bool> veto = g => false;
+            first.RegisterKillHandler(veto);
+            first.UnregisterKillHandler(veto);
+            first.Kill();
+            Engine.Frame();
+            second.Kill();
+            Engine.Frame();
+            Assert.False(first);
+            Assert.False(second);
+            Assert.Throws<KeyNotFoundException>(() => second.UnregisterKillHandler(veto));
         }
 
         [Fact]

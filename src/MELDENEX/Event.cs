@@ -33,7 +33,7 @@ namespace MELDENEX
 		static Scheduler SchedulerObject
 		{
 			get {
-				return s_scheduler ??
+				return s_scheduler != null ? s_scheduler :
 				                (s_scheduler = new GameObject("Scheduler", typeof (Scheduler)).GetComponent<Scheduler>());
 			}
 		}

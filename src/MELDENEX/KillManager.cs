@@ -45,6 +45,10 @@ namespace MELDENEX
 		public void UnregisterHandler(GameObject go, Func<GameObject, bool> handler)
 		{
 			m_handlers[go] = (m_handlers[go] - handler) as Func<GameObject, bool>;
+			if (m_handlers[go] == null)
+			{
+				m_handlers.Remove(go);
+			}
 		}
 		
 		public void Kill (GameObject go)
