@@ -14,7 +14,7 @@ namespace Tests
     public class LibrarySceneTests : SceneTest
     {
         [Fact]
-        public void DelayedSubjectPassesValuesOnAfterItsDelay()
+        public void DelayedSubjectPassesValuesOnAfterItsDelayAlsoAfterASceneChange()
         {
             var source = new Subject<int>();
             var got = new List<int>();
@@ -24,21 +24,12 @@ namespace Tests
             Assert.Empty(got);
             Engine.Frames(2);
             Assert.Equal(new[] { 5 }, got);
-        }
 
-        [Fact]
-        public void DelayedSubjectStillDeliversAfterASceneChange()
-        {
-            var source = new Subject<int>();
-            var got = new List<int>();
-            source.Delay(.04f).Subscribe(got.Add);
-            source.OnNext(1);
-            Engine.Frames(3);
             SceneManager.LoadScene(0);
             source.Delay(.04f).Subscribe(got.Add);
             source.OnNext(2);
             Engine.Frames(3);
-            Assert.Equal(new[] { 1, 2, 2 }, got);
+            Assert.Equal(new[] { 5, 2 }, got);
         }
 
         [Fact]
