@@ -70,10 +70,10 @@ namespace Tests
             Assert.Equal(2, InStrip<Text>("CharacterName(Clone)").Count(t => t.gameObject.activeSelf));
 
             Button[] buttons = InStrip<Button>("CharacterButton(Clone)");
-            Engine.Frame(buttons[2].onClick.Invoke);
+            Click(buttons[2]);
             Assert.False(PlayerPrefs.HasKey("Character"));
             Assert.False(models[0].isSelected);
-            Engine.Frame(buttons[1].onClick.Invoke);
+            Click(buttons[1]);
             Assert.Equal(1, PlayerPrefs.GetInt("Character"));
             Assert.True(models[2].isSelected);
             Assert.False(models[1].isSelected);
@@ -107,9 +107,9 @@ namespace Tests
             MenuCharacter knight = InStrip<MenuCharacter>("KnightModel(Clone)")[0], viking = InStrip<MenuCharacter>("VikingModel(Clone)")[0];
             Assert.True(viking.isSelected);
             Assert.False(knight.isSelected);
-            Engine.Frame(InStrip<Button>("CharacterButton(Clone)")[0].onClick.Invoke);
+            Click(InStrip<Button>("CharacterButton(Clone)")[0]);
             Assert.Equal(0, PlayerPrefs.GetInt("Character"));
-            Engine.Frame(InStrip<Button>("CharacterButton(Clone)")[1].onClick.Invoke);
+            Click(InStrip<Button>("CharacterButton(Clone)")[1]);
 
             Click("PlayRound");
             Engine.Frame();

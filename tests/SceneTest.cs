@@ -45,7 +45,9 @@ namespace Tests
         /// <summary>
         /// Clicks as the example does: in one frame's Update phase, as the event system sends it.
         /// </summary>
-        protected static void Click(string name) { Engine.Frame(Get<Button>(name).onClick.Invoke); }
+        protected static void Click(Button button) { Engine.Frame(button.onClick.Invoke); }
+
+        protected static void Click(string name) { Click(Get<Button>(name)); }
 
         protected static void Toggle(string name) { Engine.Frame(() => Get<Toggle>(name).isOn = !Get<Toggle>(name).isOn); }
 
