@@ -84,12 +84,14 @@ namespace Tests
             var select = new List<string>();
             var distinct = new List<int>();
             var sums = new List<int>();
+            var products = new List<int>();
             var seeded = new List<string>();
             source.Where(x => x % 2 == 0).Subscribe(where.Add);
             source.Where((x, i) => i >= 3).Subscribe(whereIndexed.Add);
             source.Select((x, i) => i + ":" + x).Subscribe(select.Add);
             source.Distinct().Subscribe(distinct.Add);
             source.Aggregate((a, x) => a + x).Subscribe(sums.Add);
+            source.Aggregate((a, x) => a * x).Subscribe(products.Add);
             source.Aggregate("", (a, x) => a + x).Subscribe(seeded.Add);
             foreach (int x in new[] { 1, 1, 2, 1, 4 }) source.OnNext(x);
 
@@ -98,6 +100,7 @@ namespace Tests
             Assert.Equal(new[] { "0:1", "1:1", "2:2", "3:1", "4:4" }, select);
             Assert.Equal(new[] { 1, 2, 1, 4 }, distinct);
             Assert.Equal(new[] { 1, 2, 4, 5, 9 }, sums);
+            Assert.Equal(new[] { 1, 1, 2, 2, 8 }, products);
             Assert.Equal("11214", seeded.Last());
         }
 
@@ -157,12 +160,13 @@ namespace Tests
             var calls = new List<string>();
             source.Subscribe(x => { throw new InvalidOperationException(); });
             source.Subscribe(got.Add, e => calls.Add("error"), () => calls.Add("completed"));
+            source.Select(x => x).Subscribe(x => { }, e => calls.Add("select error"), () => calls.Add("select completed"));
             int logged = Debug.s_exceptions.Count;
             source.OnNext(4);
             source.OnError(new Exception());
             source.OnNext(5);
             Assert.Equal(new[] { 4 }, got);
-            Assert.Equal(new[] { "error", "completed" }, calls);
+            Assert.Equal(new[] { "error", "select error" }, calls);
             Assert.Equal(logged + 1, Debug.s_exceptions.Count);
 
             var observer = Observer.Create<int>(null, null, null);
@@ -357,6 +361,7 @@ namespace Tests
 
             Assert.Equal("The first", Described.First.GetDescription());
             Assert.Equal("Second", Described.Second.GetDescription());
+            Assert.Equal("5", ((Described)5).GetDescription());
             Assert.Equal("1", Described.Second.Format("d"));
             Assert.Equal(new[] { "First", "Second" }, Enum<Described>.GetNames());
             Assert.Equal(Described.Second, Enum<Described>.Parse("second", true));

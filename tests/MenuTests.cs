@@ -66,6 +66,14 @@ namespace Tests
             Assert.Equal("0", Text("MenuHighScore"));
             Assert.Equal(0f, PlayerPrefs.GetFloat("HighScore"));
             Assert.Equal(0, PlayerPrefs.GetInt("KilledFowl"));
+
+            // With no AudioMute listening, the toggles still store their settings and throw nothing.
+            sound.gameObject.SetActive(false);
+            music.gameObject.SetActive(false);
+            Toggle("Sound");
+            Toggle("Music");
+            Assert.Equal(1, PlayerPrefs.GetInt("Sound"));
+            Assert.Equal(0, PlayerPrefs.GetInt("Music"));
         }
 
         [Fact]

@@ -24,9 +24,13 @@ namespace MELDENEX
         {
             var type = self.GetType();
 
-            // Looks the field up by ToString(), so a value with no single named member, such as a
-            // combined flag, finds no field.
+            // Looks the field up by ToString(); a value with no single named member, such as a
+            // combined flag, finds no field and is named by ToString() itself.
             FieldInfo field = type.GetField(self.ToString());
+            if (field == null)
+            {
+                return self.ToString();
+            }
 
             DescriptionAttribute[] attributes = (DescriptionAttribute[])field.GetCustomAttributes(typeof(DescriptionAttribute), false);
             if (attributes.Length > 0)

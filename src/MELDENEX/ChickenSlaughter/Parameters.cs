@@ -20,7 +20,7 @@ namespace MELDENEX.ChickenSlaughter
 
         public delegate void ToggleSound();
         /// <summary>
-        /// Raised with no null check; the AudioMute beside each menu AudioSource listens to it.
+        /// The AudioMute beside each menu AudioSource listens to it; raised only while one does.
         /// </summary>
         public static event ToggleSound OnSoundToggled;
 
@@ -69,7 +69,10 @@ namespace MELDENEX.ChickenSlaughter
                 PlayerPrefs.SetInt("Sound", 1);
             }
 
-            OnSoundToggled();
+            if (OnSoundToggled != null)
+            {
+                OnSoundToggled();
+            }
         }
 
         /// <summary>
@@ -86,7 +89,10 @@ namespace MELDENEX.ChickenSlaughter
                 PlayerPrefs.SetInt("Music", 1);
             }
 
-            OnMusicToggled();
+            if (OnMusicToggled != null)
+            {
+                OnMusicToggled();
+            }
         }
 
         /// <summary>

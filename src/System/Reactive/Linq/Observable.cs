@@ -33,12 +33,11 @@ namespace System.Reactive.Linq
 
             public void OnError(Exception error)
             {
-                // Observers see OnError first and then OnCompleted as well, since OnCompleted is
-                // called right after.
+                // Observers see OnError alone; they are dropped right after, with no OnCompleted.
                 foreach (var observer in Observers)
                     observer.OnError(error);
 
-                OnCompleted();
+                Observers.Clear();
             }
 
             public void OnNext(TSource value)
@@ -51,12 +50,21 @@ namespace System.Reactive.Linq
         }
 
         /// <summary>
-        /// The seed is default(TSource), so the first emitted value is accumulator(default, first)
-        /// rather than the first value itself.
+        /// The first value is the seed, so it is emitted as it is and the accumulator starts with
+        /// the second.
         /// </summary>
         public static IObservable<TSource> Aggregate<TSource>(this IObservable<TSource> source, Func<TSource, TSource, TSource> accumulator)
         {
-            var subj = new AggregateSubject<TSource, TSource>(default(TSource), accumulator);
+            bool first = true;
+            var subj = new AggregateSubject<TSource, TSource>(default(TSource), (a, x) =>
+            {
+                if (first)
+                {
+                    first = false;
+                    return x;
+                }
+                return accumulator(a, x);
+            });
             source.Subscribe(subj);
             return subj;
         }
@@ -179,7 +187,7 @@ namespace System.Reactive.Linq
                 foreach (var observer in observers)
                     observer.OnError(e);
 
-                OnCompleted();
+                Observers.Clear();
             }
 
             public void OnNext(TSource value)
@@ -252,7 +260,7 @@ namespace System.Reactive.Linq
                 foreach (var observer in observers)
                     observer.OnError(e);
 
-                OnCompleted();
+                Observers.Clear();
             }
 
             public void OnNext(TSource value)
@@ -346,6 +354,15 @@ namespace System.Reactive.Linq
                     OnCompleted();
                     subscription.Dispose();
                 });
+            }
+
+            /// <summary>
+            /// Completing, from either stream, also drops the subscription to the other stream.
+            /// </summary>
+            public override void OnCompleted()
+            {
+                base.OnCompleted();
+                subscription.Dispose();
             }
         }
 

@@ -48,9 +48,9 @@ namespace System.Reactive.Subjects
                 }
             }
 
-            // Errors always end the stream, because OnCompleted runs after the error has been
-            // delivered.
-            OnCompleted();
+            // Errors end the stream: the observers are dropped once the error has been delivered,
+            // with no OnCompleted after it.
+            Observers.Clear();
         }
 
         public virtual void OnNext(T value)
