@@ -149,7 +149,7 @@ namespace MELDENEX
 		
 		public static void SafeDestroyImmediate (GameObject obj)
 		{
-			GameObject.Destroy (obj);
+			GameObject.DestroyImmediate (obj);
 		}
 		
 		public static void SafeDestroyImmediate (Component obj)

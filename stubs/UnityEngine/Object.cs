@@ -44,6 +44,8 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Engine.Destroy(obj); }
 
+        public static void DestroyImmediate(Object obj) { Engine.DestroyImmediate(obj); }
+
         public static T FindObjectOfType<T>() where T : Object
         {
             T[] found = FindObjectsOfType<T>();

@@ -134,7 +134,7 @@ namespace MELDENEX.ChickenSlaughter
                 // Only perspective cameras get a frustum drawn.
                 if (m_camera.orthographic == false)
                 {
-                    Gizmos.DrawFrustum(m_camera.transform.position, m_camera.fieldOfView, m_camera.farClipPlane, m_camera.nearClipPlane, m_camera.aspect);
+                    Gizmos.DrawFrustum(Vector3.zero, m_camera.fieldOfView, m_camera.farClipPlane, m_camera.nearClipPlane, m_camera.aspect);
                 }
             }
         }
