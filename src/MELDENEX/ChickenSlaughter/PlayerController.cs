@@ -217,12 +217,12 @@ namespace MELDENEX.ChickenSlaughter
 		private void SetKeys()
 		{
 			// Falls back to the stored default when no preference is saved.
-			upKey = (KeyCode)PlayerPrefs.GetInt("Up", 273);
-			downKey = (KeyCode)PlayerPrefs.GetInt("Down", 274);
-			leftKey = (KeyCode)PlayerPrefs.GetInt("Left", 276);
-			rightKey = (KeyCode)PlayerPrefs.GetInt("Right", 275);
-			attackKey = (KeyCode)PlayerPrefs.GetInt("Attack", 306);
-			blockKey = (KeyCode)PlayerPrefs.GetInt("Block", 308);
+			upKey = (KeyCode)PlayerPrefs.GetInt("Up", (int)KeyCode.UpArrow);
+			downKey = (KeyCode)PlayerPrefs.GetInt("Down", (int)KeyCode.DownArrow);
+			leftKey = (KeyCode)PlayerPrefs.GetInt("Left", (int)KeyCode.LeftArrow);
+			rightKey = (KeyCode)PlayerPrefs.GetInt("Right", (int)KeyCode.RightArrow);
+			attackKey = (KeyCode)PlayerPrefs.GetInt("Attack", (int)KeyCode.LeftControl);
+			blockKey = (KeyCode)PlayerPrefs.GetInt("Block", (int)KeyCode.LeftAlt);
 		}
 		
 		private void Block()
