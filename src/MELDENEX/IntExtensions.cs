@@ -82,14 +82,14 @@ namespace MELDENEX
 
         public static int AddIndex(int me, byte index)
         {
-            int mask = ((int)1 << index);
+            int mask = 1 << index;
             me |= mask;
             return me;
         }
 
 		public static int RemoveIndex(int me, byte index)
 		{
-			int mask = ((int)1 << index);
+			int mask = 1 << index;
 			// OR then XOR clears the bit whether or not it was set.
 			me = (me | mask) ^ mask;
 			return me;

@@ -23,7 +23,7 @@ namespace MELDENEX
 			else
 			{
 				// Adds the handler to the multicast delegate; each is called in turn on kill.
-				m_handlers[go] = (m_handlers[go] + handler) as Func<GameObject, bool>;
+				m_handlers[go] += handler;
 			}
 		}
 
@@ -35,7 +35,7 @@ namespace MELDENEX
 			}
 			else
 			{
-				m_oneTimeHandlers[go] = (m_oneTimeHandlers[go] + handler) as Func<GameObject, bool>;
+				m_oneTimeHandlers[go] += handler;
 			}
 		}
 
@@ -44,7 +44,7 @@ namespace MELDENEX
 		/// </summary>
 		public void UnregisterHandler(GameObject go, Func<GameObject, bool> handler)
 		{
-			m_handlers[go] = (m_handlers[go] - handler) as Func<GameObject, bool>;
+			m_handlers[go] -= handler;
 			if (m_handlers[go] == null)
 			{
 				m_handlers.Remove(go);

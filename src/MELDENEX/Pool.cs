@@ -121,7 +121,7 @@ namespace MELDENEX
 
 		GameObject InstantiatePooledObject(PoolConfiguration config)
 		{
-			var go = GameObject.Instantiate(config.prefab) as GameObject;
+			var go = GameObject.Instantiate(config.prefab);
 			// Returning false vetoes destruction, so killing a pooled object only releases it.
 			go.RegisterKillHandler(t => { this.Release(config, t); return false; });
 			return go;

@@ -18,7 +18,7 @@ namespace System
             if (!observers.Contains(observer))
             {
                 observers.Add(observer);
-                return (IDisposable)new Subscription(observer, this);
+                return new Subscription(observer, this);
             }
             else
             {
