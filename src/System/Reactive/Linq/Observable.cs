@@ -162,12 +162,12 @@ namespace System.Reactive.Linq
         class SelectSubject<TSource, TResult> : System.Observable<TResult>, IObserver<TSource>
         {
             Func<TSource, int, TResult> selector;
-            Func<TSource, TResult> selector2;
+            Func<TSource, TResult> plainSelector;
             int count = -1;
-            public SelectSubject(Func<TSource, int, TResult> selector, Func<TSource, TResult> selector2)
+            public SelectSubject(Func<TSource, int, TResult> selector, Func<TSource, TResult> plainSelector)
             {
                 this.selector = selector;
-                this.selector2 = selector2;
+                this.plainSelector = plainSelector;
             }
 
             public void OnCompleted()
@@ -194,7 +194,7 @@ namespace System.Reactive.Linq
             {
                 // The count starts at -1 and is pre-incremented, so the first value gets index 0;
                 // it advances only on the indexed path.
-                var r = selector == null ? selector2(value) : selector(value, ++count);
+                var r = selector == null ? plainSelector(value) : selector(value, ++count);
                 var observers = Observers.ToArray();
                 foreach (var observer in observers)
                     observer.OnNext(r);
@@ -414,18 +414,18 @@ namespace System.Reactive.Linq
         class WhereSubject<TSource> : Subject<TSource>
         {
             Func<TSource, int, bool> predicate;
-            Func<TSource, bool> predicate2;
+            Func<TSource, bool> plainPredicate;
             int count = -1;
-            public WhereSubject(Func<TSource, int, bool> predicate, Func<TSource, bool> predicate2)
+            public WhereSubject(Func<TSource, int, bool> predicate, Func<TSource, bool> plainPredicate)
             {
                 this.predicate = predicate;
-                this.predicate2 = predicate2;
+                this.plainPredicate = plainPredicate;
             }
 
             public override void OnNext(TSource value)
             {
                 // Only one predicate is non-null; the index advances only for the indexed form.
-                if ((predicate != null && predicate(value, ++count)) || (predicate2 != null && predicate2(value)))
+                if ((predicate != null && predicate(value, ++count)) || (plainPredicate != null && plainPredicate(value)))
                     base.OnNext(value);
             }
         }
